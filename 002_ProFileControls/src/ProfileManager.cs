@@ -6,6 +6,7 @@ using System.IO;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
+using DRM.Controls;
 using DRM.MessagePro;
 
 namespace ProFile.Controls
@@ -152,7 +153,7 @@ namespace ProFile.Controls
 
                 foreach (XmlNode node in nodes)
                 {
-                    string imagename = path + "\\" + node.Attributes["Name"].Value;
+                    string imagename = Path.Combine(path, node.Attributes["Name"].Value);
 
                     if (string.IsNullOrEmpty(imagename) || !File.Exists(imagename))
                     {
@@ -906,8 +907,7 @@ namespace ProFile.Controls
             _profileTool.Closed +=
                 new ToolStripDropDownClosedEventHandler(_profileTool_Closed);
 
-            LoadSkinsForProfile(string.Format(@"{0}\skins\{1}\profile resource",
-                Application.StartupPath, "default"));
+            LoadSkinsForProfile(Path.Combine(Application.StartupPath, "skins", "default", "profile resource"));
 
             return true;
         }
