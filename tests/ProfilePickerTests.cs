@@ -167,6 +167,7 @@ public class ProfilePickerTests : IClassFixture<SkinBesideHost>
         _manager.Show(new Point(20, 20), 201);
 
         _box.txt_input.Text = "AUDIO";
+        _tool.Items[0].Select(); // as clicking into the search box does
         Assert.False((bool)typeof(ToolStripDropDown).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_tool, new object[] { Keys.Enter }));
         Raise(_box.txt_input, "OnKeyDown", new KeyEventArgs(Keys.Enter));
         Assert.Equal(new[] { 201 }, Ids(_box.pan_sub));

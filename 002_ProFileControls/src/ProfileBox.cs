@@ -186,15 +186,8 @@ namespace ProFile.Controls
             Size up = ButtonSize(btn_up, new Size(Sub_pan_width, 20));
             Size down = ButtonSize(btn_down, new Size(Sub_pan_width, 20));
 
-            int mostRows = 0;
-            foreach (List<ProfileBoxItem> items in _subItems.Values)
-            {
-                mostRows = Math.Max(mostRows, items.Count);
-            }
-
-            int left = top + formatHeight + 1 + deviceHeight + 1 + custom.Height + 12;
-            int right = top + up.Height + mostRows * Sub_item_height + down.Height;
-            Height = Math.Min(MaxHeight, Math.Max(MinHeight, Math.Max(left, right)));
+            int groups = top + formatHeight + 1 + deviceHeight + 1 + custom.Height + 12;
+            Height = Math.Min(MaxHeight, Math.Max(MinHeight, groups));
 
             int groupWidth = Group_pan_width - 1;
             pan_format.SetBounds(0, top, groupWidth, formatHeight);
@@ -344,7 +337,6 @@ namespace ProFile.Controls
             {
                 _box = box;
                 Tag = item;
-                Text = item.Title;
                 SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
             }
 
