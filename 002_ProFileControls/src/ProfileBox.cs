@@ -165,13 +165,9 @@ namespace ProFile.Controls
             _subItems.Clear();
             _selectedGroup = null;
             _selectedSubItem = null;
-            foreach (Panel panel in new[] { pan_format, pan_device, pan_sub })
-            {
-                while (panel.Controls.Count > 0)
-                {
-                    panel.Controls[0].Dispose();
-                }
-            }
+            ClearRows(pan_format);
+            ClearRows(pan_device);
+            ListProfiles(null);
         }
 
         public void ChangeLayouts()
@@ -285,17 +281,21 @@ namespace ProFile.Controls
         private void ListProfiles(List<ProfileBoxItem> items)
         {
             _firstRow = 0;
-            while (pan_sub.Controls.Count > 0)
-            {
-                pan_sub.Controls[0].Dispose();
-            }
-
+            ClearRows(pan_sub);
             foreach (ProfileBoxItem item in items ?? new List<ProfileBoxItem>())
             {
                 pan_sub.Controls.Add(new ItemRow(this, item));
             }
 
             PlaceSubRows();
+        }
+
+        private static void ClearRows(Panel panel)
+        {
+            while (panel.Controls.Count > 0)
+            {
+                panel.Controls[0].Dispose();
+            }
         }
 
         private void PlaceSubRows()
