@@ -113,15 +113,19 @@ public class ProfileDataTests : IDisposable
     }
 
     [Fact]
-    public void InitInfoSkipsAProfileWhoseIconIsNotLoaded()
+    public void InitInfoSkipsAProfileWhoseIconIsNotLoadedOrWithoutMainAndKeepsTheRest()
     {
         ProfileManager manager = new ProfileManager();
         manager.InitImage(Path.Combine(Data, "Icons.xml"));
         File.Copy(Path.Combine(Data, "Profiles", "MP3.xml"), Path.Combine(_temp, "MP3.xml"));
         Write("Other.xml", "<Profile><Main><ID>7</ID><IconName>unknown</IconName><GroupID>2</GroupID></Main></Profile>");
+        Write("NoMain.xml", "<Profile><Config/></Profile>");
+        Write("Noted.xml", "<Profile><Main><ID>8</ID><IconName>mp3</IconName><GroupID>2</GroupID></Main><Config><ConfigItem name='Rate' group='Audio'"
+            + " readyOnly='0' displayType='ComboBox' valueType='int'><!-- kbit/s --><DefaultValue>128</DefaultValue></ConfigItem></Config></Profile>");
 
         Assert.True(manager.InitInfo(_temp));
 
-        Assert.Equal(new[] { 201 }, manager.ProfileInfos_Display.Select(info => info.Id));
+        Assert.Equal(new[] { 8, 201 }, manager.ProfileInfos_Display.Select(info => info.Id).OrderBy(id => id));
+        Assert.Equal("128", manager.GetProfileInfo(8).CusConfigList.Single().defaultValue);
     }
 }

@@ -139,6 +139,7 @@ namespace ProFile.Controls
             }
 
             string path = Path.GetDirectoryName(fileName);
+            Image img = null;
             try
             {
                 XmlDocument xmlDoc = new XmlDocument();
@@ -160,7 +161,7 @@ namespace ProFile.Controls
                         return false;
                     }
 
-                    Image img = Image.FromFile(imagename);
+                    img = Image.FromFile(imagename);
 
                     XmlNode itemNode = node.SelectSingleNode("Item");
                     if (itemNode == null)
@@ -243,6 +244,13 @@ namespace ProFile.Controls
             {
                 LogManager.WriteLineError("Failed to add image info, error:" + ex.Message);
                 return false;
+            }
+            finally
+            {
+                if (img != null)
+                {
+                    img.Dispose();
+                }
             }
 
             return true;
@@ -361,7 +369,7 @@ namespace ProFile.Controls
                     XmlNode node = xmlDoc.SelectSingleNode("Profile/Main");
                     if (node == null)
                     {
-                        return false;
+                        continue;
                     }
                     GetProfileInfo(node.ChildNodes, ref info);
 
@@ -483,6 +491,10 @@ namespace ProFile.Controls
                     foreach (XmlNode xmlnode in node.ChildNodes)
                     {
                         XmlElement xmlElement = xmlnode as XmlElement;
+                        if (xmlElement == null)
+                        {
+                            continue;
+                        }
 
                         if (xmlElement.LocalName == "Label" && xmlElement.GetAttribute("lang") == "en_us")
                         {
@@ -768,7 +780,6 @@ namespace ProFile.Controls
                                             break;
                                         case "textmargintop":
                                             _profileBox.txt_input.Top = Convert.ToInt32(value);
-                                            _profileBox.txt_input.Left = Convert.ToInt32(value);
                                             break;
                                         case "textmarginleft":
                                             _profileBox.txt_input.Left = Convert.ToInt32(value);
