@@ -2,7 +2,6 @@
  * Gives fixed numeric identifiers to the supported video sites and to each stage a video item
  * moves through, from parsing its page to downloading and later importing.
  */
-using System.Security.Cryptography;
 
 namespace Downloader
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.IO;
 using System.Drawing;
-using System.Text.RegularExpressions;
 
 using DRM.Controls;
 using DRM.MessagePro;

@@ -1,9 +1,4 @@
-using System.CodeDom;
-using System.CodeDom.Compiler;
-using System.Data.SqlClient;
-using System.Windows.Forms;
 using DRM.Controls;
-using DRM.MessagePro;
 using System.Collections.Generic;
 
 namespace ProFile.Controls
