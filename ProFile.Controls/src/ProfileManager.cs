@@ -403,8 +403,7 @@ namespace ProFile.Controls
         {
             foreach (XmlNode profile in xmlNodes)
             {
-                string xmllocalname = profile.LocalName;
-                switch (xmllocalname)
+                switch (profile.LocalName)
                 {
                     case "ID":
                         pfi.Id = Convert.ToInt32(profile.InnerText);
@@ -583,91 +582,72 @@ namespace ProFile.Controls
             foreach (var item in pngFile)
             {
                 string ext = Path.GetExtension(item);
-                string extfile;
                 if (".png".Equals(ext.ToLower()))
                 {
-                    Bitmap pngtemp;
-                    string pngItem;
-                    pngItem = Path.GetFileNameWithoutExtension(item);
+                    string pngItem = Path.GetFileNameWithoutExtension(item);
                     if (pngItem == "CustBtn.MouNormal")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_custom.MouNormal = pngtemp;
+                        _profileBox.btn_custom.MouNormal = Image.FromFile(item);
                     }
                     else if (pngItem == "CustBtn.MouMouseOn")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_custom.MouMouseOn = pngtemp;
+                        _profileBox.btn_custom.MouMouseOn = Image.FromFile(item);
                     }
                     else if (pngItem == "CustBtn.MouMouseDown")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_custom.MouMouseDown = pngtemp;
+                        _profileBox.btn_custom.MouMouseDown = Image.FromFile(item);
                     }
                     else if (pngItem == "CustBtn.MouDisabled")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_custom.MouDisabled = pngtemp;
+                        _profileBox.btn_custom.MouDisabled = Image.FromFile(item);
                     }
                     else if (pngItem == "DownBtn.MouNormal")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_down.MouNormal = pngtemp;
+                        _profileBox.btn_down.MouNormal = Image.FromFile(item);
                     }
                     else if (pngItem == "DownBtn.MouMouseOn")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_down.MouMouseOn = pngtemp;
+                        _profileBox.btn_down.MouMouseOn = Image.FromFile(item);
                     }
                     else if (pngItem == "DownBtn.MouMouseDown")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_down.MouMouseDown = pngtemp;
+                        _profileBox.btn_down.MouMouseDown = Image.FromFile(item);
                     }
                     else if (pngItem == "DownBtn.MouDisabled")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_down.MouDisabled = pngtemp;
+                        _profileBox.btn_down.MouDisabled = Image.FromFile(item);
                     }
                     else if (pngItem == "UpBtn.MouNormal")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_up.MouNormal = pngtemp;
+                        _profileBox.btn_up.MouNormal = Image.FromFile(item);
                     }
                     else if (pngItem == "UpBtn.MouMouseOn")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_up.MouMouseOn = pngtemp;
+                        _profileBox.btn_up.MouMouseOn = Image.FromFile(item);
                     }
                     else if (pngItem == "UpBtn.MouMouseDown")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_up.MouMouseDown = pngtemp;
+                        _profileBox.btn_up.MouMouseDown = Image.FromFile(item);
                     }
                     else if (pngItem == "UpBtn.MouDisabled")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_up.MouDisabled = pngtemp;
+                        _profileBox.btn_up.MouDisabled = Image.FromFile(item);
                     }
                     else if (pngItem == "SearchBtn.MouNormal")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_search.MouNormal = pngtemp;
+                        _profileBox.btn_search.MouNormal = Image.FromFile(item);
                     }
                     else if (pngItem == "SearchBtn.MouMouseOn")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_search.MouMouseOn = pngtemp;
+                        _profileBox.btn_search.MouMouseOn = Image.FromFile(item);
                     }
                     else if (pngItem == "SearchBtn.MouMouseDown")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_search.MouMouseDown = pngtemp;
+                        _profileBox.btn_search.MouMouseDown = Image.FromFile(item);
                     }
                     else if (pngItem == "SearchBtn.Picture")
                     {
-                        pngtemp = (Bitmap)Image.FromFile(item);
-                        _profileBox.btn_search.MouDisabled = pngtemp;
+                        _profileBox.btn_search.MouDisabled = Image.FromFile(item);
                     }
                     else if (pngItem == "MouOn")
                     {
@@ -684,7 +664,7 @@ namespace ProFile.Controls
                 }
                 else if (".txt".Equals(ext.ToLower()))
                 {
-                    extfile = Path.GetFileNameWithoutExtension(item).ToLower();
+                    string extfile = Path.GetFileNameWithoutExtension(item).ToLower();
                     if (extfile == "color")
                     {
 
