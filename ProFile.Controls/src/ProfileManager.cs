@@ -849,7 +849,7 @@ namespace ProFile.Controls
             foreach (ProfileGroup group in groups)
             {
                 ProfileBoxItem boxItem = new ProfileBoxItem();
-                boxItem.Type = group.type == 2 ? ItemType.DeviceGroup : ItemType.FormatGroup;
+                boxItem.Type = group.type == (int)ItemType.DeviceGroup ? ItemType.DeviceGroup : ItemType.FormatGroup;
                 boxItem.ID = group.id;
                 boxItem.ThumbnailsImage = _groupImages[group.icon].Image;
                 boxItem.Title = group.title;
