@@ -93,7 +93,7 @@ namespace ProFile.Controls
             return null;
         }
 
-        public void SetRecentItems(int[] id)
+        public void SetRecentItems(int[] ids)
         {
             ProfileBoxItem recentGroup = _profileBox.GetItem(ItemType.None, RecentId, null);
             List<ProfileBoxItem> items = _profileBox.GetGroupItems(recentGroup);
@@ -103,9 +103,9 @@ namespace ProFile.Controls
             }
             
 
-            foreach (int item in id)
+            foreach (int id in ids)
             {
-                ProfileInfo info = _profileInfos.Find(infos => infos.Id == item);
+                ProfileInfo info = _profileInfos.Find(infos => infos.Id == id);
                 if (info != null)
                 {
                     ProfileBoxItem boxItem = new ProfileBoxItem();
@@ -534,7 +534,7 @@ namespace ProFile.Controls
         private List<TListItem> GetItemListValue(string listitem, string itemvalue)
         {
 
-            List<TListItem> ListItems = new List<TListItem>();
+            List<TListItem> listItems = new List<TListItem>();
 
             TListItem item;
             string[] nameStr = listitem.Split(',');    //Name
@@ -545,10 +545,10 @@ namespace ProFile.Controls
                 item = new TListItem();
                 item.StrName = nameStr[i];
                 item.StrValue = valueStr[i].Trim();
-                ListItems.Add(item);
+                listItems.Add(item);
             }
 
-            return ListItems;
+            return listItems;
         }
         #endregion
         #region 初始化控件的属性信息
